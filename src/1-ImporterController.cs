@@ -362,7 +362,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			}
 			else
 			{
-				ImportProgressDialog ipd = new ImportProgressDialog("DITA");
+				ImportProgressDialog ipd = new ImportProgressDialog();
 				ipd.Importer = mDitaImporter;
 
 				using (ipd)
@@ -395,7 +395,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 					// Show a dialog if files will be overwritten and see if the user still wants to delete those files
 					rd.OutUrls = mOutputFiles;
 					rd.ProjectRoot = mTempTargetFolder;
-					rd.ImporterController = this;
+					rd.Importer = this;
 
 					// Show the dialog
 					DialogResult result = DialogResult.OK;

@@ -9,9 +9,9 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 	using TELTATRO;
 	using TELTATRO.AppKit;
 	using TELTATRO.CoreKit;
+	using S = TELTATRO.CatapultDitaImportUserInterfaceKit.StringResources;
 	using TELTATRO.CatapultProjectKit;
 	using TELTATRO.FileBrowserKit;
-	using TELTATRO.XmlFormatKit.PublisherKit;
 
 	/// <summary>
 	/// Wizard page that collects the new project's name and parent folder; the project is created
@@ -26,6 +26,23 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.ComboBox sync_attribute_ProjectFolder;
 		private System.Windows.Forms.ComboBox sync_attribute_ProjectName;
+		private bool mForNewProject = true;
+		private IUrl mProjectUrl;
+
+		/// <summary>
+		/// False when the import goes into the host's open project, whose file is ProjectUrl.
+		/// </summary>
+		public bool ForNewProject
+		{
+			get { return mForNewProject; }
+			set { mForNewProject = value; }
+		}
+
+		public IUrl ProjectUrl
+		{
+			get { return mProjectUrl; }
+			set { mProjectUrl = value; }
+		}
 
         
         /// <summary>

@@ -9,9 +9,9 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 	using TELTATRO;
 	using TELTATRO.AppKit;
 	using TELTATRO.CoreKit;
+	using S = TELTATRO.CatapultDitaImportUserInterfaceKit.StringResources;
 	using TELTATRO.CatapultProjectKit;
 	using TELTATRO.FileBrowserKit;
-	using TELTATRO.XmlFormatKit.PublisherKit;
 	using TELTATRO.CatapultDitaImportStylesEditorKit;
 
 	/// <summary>

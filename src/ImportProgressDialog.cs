@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using TELTATRO;
 using TELTATRO.AppKit;
 using TELTATRO.CoreKit;
+using S = TELTATRO.CatapultDitaImportUserInterfaceKit.StringResources;
 using TELTATRO.CatapultProjectKit;
 using TELTATRO.CatapultDitaImportKit;
 

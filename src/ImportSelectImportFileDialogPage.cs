@@ -9,6 +9,7 @@ using TELTATRO.CatapultDitaImportKit;
 using TELTATRO.CatapultDitaImportStylesEditorKit;
 using TELTATRO.CatapultProjectKit;
 using TELTATRO.CoreKit;  
+using S = TELTATRO.CatapultDitaImportUserInterfaceKit.StringResources;
 using TELTATRO.FileBrowserKit;
 using TELTATRO.ReplicatedFileSystemKit;
 using TELTATRO.SharePointKit;

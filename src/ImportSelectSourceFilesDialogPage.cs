@@ -10,6 +10,7 @@ using TELTATRO.CatapultDitaImportKit;
 using TELTATRO.CatapultDitaImportStylesEditorKit;
 using TELTATRO.CatapultProjectKit;
 using TELTATRO.CoreKit;
+using S = TELTATRO.CatapultDitaImportUserInterfaceKit.StringResources;
 using TELTATRO.CssKit;                           
 using TELTATRO.FileBrowserKit;
 using TELTATRO.ReplicatedFileSystemKit;

@@ -85,7 +85,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 					CatapultImportDitaFile modifiedDocument = new CatapultImportDitaFile (null);
 					modifiedDocument.ImportStyles = originalDocument.ImportStyles.Clone ();
 					url.Tag = modifiedDocument;
-					if (Application.Shared.RunModalEditor (styleEditor, url) == DialogResult.Cancel) {
+					if (TELTATRO.AppKit.Application.Shared.RunModalEditor (styleEditor, url) == DialogResult.Cancel) {
 						return true;
 					}
 					// In the wizard the edited styles replace the document's styles directly. In

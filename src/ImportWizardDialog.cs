@@ -36,13 +36,13 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			// With no open project, the wizard has to create one.
 			bool forceNewMode = newProject || CurrentProject == null;
 
-			ImportEnterProjectInfoDialogPage page = new ImportEnterProjectInfoDialogPage("DITA");
+			ImportEnterProjectInfoDialogPage page = new ImportEnterProjectInfoDialogPage();
 			page.ForNewProject = forceNewMode;
 			AddPage (page, "ProjectInfo" + "DITA");
-			AddPage (new ImportSelectSourceFilesDialogPage ("DITA"), "SourceFiles" + "DITA");
+			AddPage (new ImportSelectSourceFilesDialogPage (), "SourceFiles" + "DITA");
 			AddPage (new ImportOptionsDialogPage (), "Options" + "DITA");
 			AddPage (new ImportSelectStylesDialogPage (), "SelectStylesheet" + "DITA");
-			AddPage (new ImportFinishNoteDialogPage ("DITA"), "Finish" + "DITA");
+			AddPage (new ImportFinishNoteDialogPage (), "Finish" + "DITA");
 
 			WizardHeading = StringResources.Get (54, "Import DITA Documents...");
 			WizardSubheading = "";

@@ -6,12 +6,12 @@ using System.IO;
 using TELTATRO;
 using TELTATRO.AppKit;
 using TELTATRO.CoreKit;
+using S = TELTATRO.CatapultDitaImportUserInterfaceKit.StringResources;
 using TELTATRO.XmlKit;
 using TELTATRO.XmlFormatKit;
 using TELTATRO.XmlStylesKit;
 using TELTATRO.XmlStylesEditorKit;
 using TELTATRO.CatapultProjectKit;
-using TELTATRO.CatapultImportKit;
 using TELTATRO.CatapultImportUserInterfaceKit;
 
 namespace TELTATRO.CatapultDitaImportUserInterfaceKit
@@ -66,7 +66,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		{
 			base.InitLocalizedStrings();
 
-			mCancel.Text = SharedStrings.DialogCancel;
+			mCancel.Text = TELTATRO.AppKit.SharedStrings.DialogCancel;
 			label1.Text = S.Get(34, "The import is complete. Please review the generated documents and accept/cancel the import.");
 			mOK.Text = S.Get(35, "Accept");
 			Text =  S.Get(36, "Accept Imported Documents");
