@@ -236,6 +236,14 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		{
 			base.OnDialogVisible (e);
 
+			// An import into the open project shows that project's name and parent folder.
+			if (!this.ForNewProject && this.ProjectUrl != null)
+			{
+				this.SetControl (this.sync_attribute_ProjectName, this.ProjectUrl.ToFolder ().Name);
+				this.SetControl (this.sync_attribute_ProjectFolder, this.ProjectUrl.ToFolder ().ToFolderPath ());
+				return;
+			}
+
 			// If the saved or default name already exists as a folder in the chosen location, a
 			// unique name is generated up front, so the user is not stopped at validation.
 			IUrl p = new Url (this.sync_attribute_ProjectFolder.Text);
@@ -302,9 +310,9 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			f.AppendFolder (name);
 
 
-			// The target is folder plus name; refusing an existing one keeps the import from
-			// writing into an existing folder.
-			if (FileSystem.Shared.DoesDirectoryExist (f))
+			// The target is folder plus name; refusing an existing one keeps a new project's
+			// import from writing into an existing folder.
+			if (this.ForNewProject && FileSystem.Shared.DoesDirectoryExist (f))
 			{
 				// Only {0} appears in the message, so the project name passed after the path does
 				// not show.

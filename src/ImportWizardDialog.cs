@@ -8,7 +8,7 @@ using TELTATRO.CommonInterfacesKit;
 namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 {
 	/// <summary>
-	/// DITA import wizard that runs through five pages in a fixed order. Its import document is the
+	/// DITA import wizard that runs through six pages in a fixed order. Its import document is the
 	/// single place where settings are read from and written back to the property bag.
 	/// </summary>
 	public class ImportWizardDialog : ImportWizardDialogBase, IDitaImportDialog
@@ -36,8 +36,11 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			// With no open project, the wizard has to create one.
 			bool forceNewMode = newProject || CurrentProject == null;
 
+			AddPage (new ImportSelectImportFileDialogPage (), "ImportFile" + "DITA");
 			ImportEnterProjectInfoDialogPage page = new ImportEnterProjectInfoDialogPage();
 			page.ForNewProject = forceNewMode;
+			if (!forceNewMode)
+				page.ProjectUrl = CurrentProject.SourceUrl;
 			AddPage (page, "ProjectInfo" + "DITA");
 			AddPage (new ImportSelectSourceFilesDialogPage (), "SourceFiles" + "DITA");
 			AddPage (new ImportOptionsDialogPage (), "Options" + "DITA");
@@ -149,6 +152,10 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			// WriteImportDocument use to split them.
 			PropertyBag ["attribute_SourceFiles"] = mImportDocument.Files.ToString ("|");
 			PropertyBag ["attribute_KeepSourceLinks"] = mImportDocument.KeepSourceLinks;
+			PropertyBag ["attribute_AutoSync"] = mImportDocument.AutoSync;
+			PropertyBag ["attribute_KeepElementIDs"] = mImportDocument.KeepElementIDs;
+			PropertyBag ["attribute_CreateSeparateTocs"] = mImportDocument.CreateSeparateTocs;
+			PropertyBag ["attribute_SaveContentToOneFolder"] = mImportDocument.SaveContentToOneFolder;
 
 			ReloadFromPropertyBag (PropertyBag);
 		}
@@ -195,6 +202,8 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		{
 			switch (currentPage)
 			{
+				case "ImportFileDITA":
+					return "ProjectInfoDITA";
 				case "ProjectInfoDITA":
 					return "SourceFilesDITA";
 				case "SourceFilesDITA":

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using TELTATRO.AppKit;
@@ -69,8 +70,8 @@ namespace DitaImportTests
 			Find<Button> (root, name).PerformClick ();
 		}
 
-		//! Answers the next file or folder picker of Windows Forms that opens: set fills it in.
-		public static void AnswerPicker (Action<CommonDialog> set)
+		//! Answers the next file or folder picker of Windows Forms that opens with the path.
+		public static void AnswerPicker (string path)
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += (s, e) => {
@@ -78,11 +79,24 @@ namespace DitaImportTests
 				if (form == null)
 					return;
 				timer.Stop ();
-				CommonDialog dlg = (CommonDialog) form.GetType ().GetField ("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue (form);
-				set (dlg);
-				form.DialogResult = set == null ? DialogResult.Cancel : DialogResult.OK;
+				object dlg = Field (form, form.GetType (), "owner");
+				if (dlg is FileDialog)
+				{
+					((ComboBox) Field (dlg, typeof (FileDialog), "fileNameComboBox")).Text = path;
+					((Button) Field (dlg, typeof (FileDialog), "openSaveButton")).PerformClick ();
+				}
+				else
+				{
+					typeof (FolderBrowserDialog).GetField ("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (dlg, path);
+					((Button) Field (dlg, typeof (FolderBrowserDialog), "okButton")).PerformClick ();
+				}
 			};
 			timer.Start ();
+		}
+
+		static object Field (object o, Type type, string name)
+		{
+			return type.GetField (name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue (o);
 		}
 	}
 }

@@ -190,14 +190,16 @@ namespace TELTATRO.AppKit
 
 		void HookControl (Control c)
 		{
+			// Changes made while InSetControl is raised are the program's own and raise no calls.
+			EventHandler changed = (s, e) => { if (InSetControl == 0) { OnSelectedIndexChanged (c); OnUpdateUI (c); } };
 			if (c is Button)
 				c.Click += (s, e) => OnControlClicked (c);
 			else if (c is ComboBox)
-				((ComboBox) c).SelectedIndexChanged += (s, e) => { OnSelectedIndexChanged (c); OnUpdateUI (c); };
+				((ComboBox) c).SelectedIndexChanged += changed;
 			else if (c is DataGridView)
-				((DataGridView) c).SelectionChanged += (s, e) => { OnSelectedIndexChanged (c); OnUpdateUI (c); };
+				((DataGridView) c).SelectionChanged += changed;
 			else if (c is CheckBox)
-				((CheckBox) c).CheckedChanged += (s, e) => OnUpdateUI (c);
+				((CheckBox) c).CheckedChanged += (s, e) => { if (InSetControl == 0) OnUpdateUI (c); };
 			if (c is ComboBox || c is TextBox)
 				c.TextChanged += (s, e) => { if (InSetControl == 0) OnUpdateUI (c); };
 		}

@@ -95,8 +95,8 @@ namespace TELTATRO.CatapultDitaImportKit
 				XmlElement root = doc.DocumentElement;
 				if (root.Name != "CatapultDitaImport")
 					throw new XmlException ("Not a DITA import file: " + url.ToUIString ());
-				ProjectName = root.GetAttribute ("ProjectName");
-				ProjectFolder = root.GetAttribute ("ProjectFolder");
+				ProjectName = root.HasAttribute ("ProjectName") && root.GetAttribute ("ProjectName").Length > 0 ? root.GetAttribute ("ProjectName") : null;
+				ProjectFolder = root.HasAttribute ("ProjectFolder") && root.GetAttribute ("ProjectFolder").Length > 0 ? root.GetAttribute ("ProjectFolder") : null;
 				Stylesheet = new Url (root.GetAttribute ("Stylesheet"));
 				KeepSourceLinks = bool.Parse (root.GetAttribute ("KeepSourceLinks"));
 				AutoSync = bool.Parse (root.GetAttribute ("AutoSync"));
