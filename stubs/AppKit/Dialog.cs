@@ -135,9 +135,10 @@ namespace TELTATRO.AppKit
 			if (mWizard != null)
 				return;
 			ShowAsCurrent ();
-			AskModal ();
 			if (EnableBackgroundThread)
 				StartBackgroundThread ();
+			else
+				AskModal ();
 		}
 
 		void AskModal ()
@@ -502,6 +503,8 @@ namespace TELTATRO.AppKit
 		void StartBackgroundThread ()
 		{
 			mBackgroundRunning = true;
+			// Asked before the job starts, so that a Cancel here stops it at its first check.
+			AskModal ();
 			ExecContext.Win32RefWindow = this;
 			ExecContext.LineLogged += line => BeginInvoke ((Action) (() => Log ("Output", line)));
 			Thread worker = new Thread (() => {
