@@ -101,8 +101,8 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 				}
 			}
 
-			// confirm deletion
-			if (files.Count != 0)
+			// confirm deletion; without UI nothing is asked
+			if (files.Count != 0 && mRunWithoutUI == false)
 			{
 				// Confirm deletion of files in a dialog
 				using (ConfirmDeleteDialog ugd = new ConfirmDeleteDialog("DITA"))
@@ -125,8 +125,8 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			}
 			else
 			{
-				// When none of the earlier outputs exist, the whole list is still marked for
-				// deletion without asking.
+				// When none of the earlier outputs exist, or there is no UI, the whole list is
+				// marked for deletion without asking.
 				mDeleteFiles = mOutputFiles.ToUrlList();
 			}
 
@@ -273,7 +273,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		public override async Task<bool> ImportAsync()
 		{
 			//* Confirm deleting old files *
-			if ((mRunWithoutUI == false) && (ConfirmDeleteOld() == false))
+			if (ConfirmDeleteOld() == false)
 			{
 				return false;
 			}

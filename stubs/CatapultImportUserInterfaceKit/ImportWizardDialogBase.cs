@@ -107,13 +107,14 @@ namespace TELTATRO.CatapultImportUserInterfaceKit
 			return project == null ? new UrlList () : FileSystem.Shared.CollectFiles (project.ContentFolder, CatapultCssFile.FilePatterns, FileTreeOperation.Recursive, HiddenAttributeOperation.Exclude);
 		}
 
-		//! The url's name in the folder, with a number added where a file of that name exists.
+		//! The url's name in the folder, with a number added where a file of that name exists
+		//! there or among the working project's imports.
 		protected IUrl GenerateUniqueSavePath (Url url, string folder)
 		{
-			IUrl path = new Url (folder).AddFile (url.Name);
-			for (int i = 1; path.DoesFileExist (); i++)
-				path = new Url (folder).AddFile (url.NameWithoutExtension + i + "." + url.Extension);
-			return path;
+			string name = url.Name;
+			for (int i = 1; new Url (folder).AddFile (name).DoesFileExist () || mWorkingProject.ImportFileFolder.AddFile (name).DoesFileExist (); i++)
+				name = url.NameWithoutExtension + i + "." + url.Extension;
+			return new Url (folder).AddFile (name);
 		}
 
 		protected override async void OnFinish ()
@@ -132,7 +133,9 @@ namespace TELTATRO.CatapultImportUserInterfaceKit
 			}
 			else
 				mWorkingProject = CurrentProject;
-			WriteImportDocument (mWorkingProject.ImportFileFolder.ToFileSystemPath ());
+			// The import document is written in the temporary folder; the controller saves it in
+			// the project once the import has been accepted.
+			WriteImportDocument (TempFolder.AddFolder (CatapultProject.ProjectDataFolderName).AddFolder (CatapultImportFile.TypeFolder).ToFileSystemPath ());
 			IImporterController controller = CreateImporterController (this);
 			BaseImportController c = (BaseImportController) controller;
 			if (!SetImporterSettings (controller, name, folder, isNew))

@@ -50,16 +50,14 @@ namespace TELTATRO.CommonInterfacesKit.SourceControl
 			return true;
 		}
 
-		//! Makes the files (and the files in listed folders) read-only, except where files are to
-		//! stay checked out for their owner.
+		//! Makes the files (and the files in listed folders) read-only.
 		public virtual void CheckIn (UrlList files)
 		{
 			foreach (Url url in files)
 			{
 				IEnumerable<string> paths = url.DoesDirectoryExist () ? Directory.GetFiles (url.ToString (), "*", SearchOption.AllDirectories) : new[] { url.ToString () };
 				foreach (string path in paths.Where (File.Exists))
-					if (KeepCheckedOutAction != KeepCheckedOutActionType.ByOther || !GetItem (new Url (path)).IsCheckedOut)
-						File.SetAttributes (path, FileAttributes.ReadOnly);
+					File.SetAttributes (path, FileAttributes.ReadOnly);
 			}
 		}
 

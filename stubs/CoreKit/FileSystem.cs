@@ -30,7 +30,7 @@ namespace TELTATRO.CoreKit
 			return list;
 		}
 
-		//! Copies the files below src that match pattern into target, keeping their write times.
+		//! Copies the files below src that match pattern into target.
 		public void CopyContents (FileCopy copy, IUrl src, IUrl target, string pattern, StringList exclude, FileTreeOperation tree,
 			FolderCopy folders, ReadOnlyAction readOnly, PostCopyAction post, ExecContext context)
 		{
@@ -64,7 +64,6 @@ namespace TELTATRO.CoreKit
 		{
 			Directory.CreateDirectory (target.ToFolderPath ());
 			File.Copy (src.ToString (), target.ToString (), true);
-			File.SetLastWriteTimeUtc (target.ToString (), File.GetLastWriteTimeUtc (src.ToString ()));
 		}
 
 		public void DeleteFile (IUrl url)
