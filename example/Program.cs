@@ -8,7 +8,7 @@ using TELTATRO.CatapultProjectKit;
 using TELTATRO.CatapultDitaImportKit;
 using TELTATRO.CatapultDitaImportUserInterfaceKit;
 
-static class Program
+public static class Program
 {
 	const string Usage = "usage: DitaImportExample [PROJECT.flprj] [FILE.flimpdita|FILE.ditamap|FILE.dita | --drop FILE... | --reimport IMPORTFILE]";
 
@@ -21,17 +21,21 @@ static class Program
 		if (i < args.Length && args [i] == "--reimport" && CatapultProject.Current != null && i + 2 == args.Length)
 			return Reimport (CatapultProject.Current, new Url (args [i + 1]));
 
-		System.Windows.Forms.Application.EnableVisualStyles ();
-		ImportWizardDialog wizard = new ImportWizardDialog ();
+		UrlList dropped = null;
+		Url startup = null;
 		if (i < args.Length && args [i] == "--drop" && CatapultProject.Current != null && i + 1 < args.Length)
-			wizard.DroppedUrls = new UrlList (args.Skip (i + 1).Select (a => new Url (System.IO.Path.GetFullPath (a))));
+			dropped = new UrlList (args.Skip (i + 1).Select (a => new Url (System.IO.Path.GetFullPath (a))));
 		else if (i + 1 == args.Length && new Url (args [i]).HasExtensionIn ("flimpdita;ditamap;dita"))
-			wizard.StartupUrl = new Url (System.IO.Path.GetFullPath (args [i]));
+			startup = new Url (System.IO.Path.GetFullPath (args [i]));
 		else if (i < args.Length)
 		{
 			Console.Error.WriteLine (Usage);
 			return 2;
 		}
+		System.Windows.Forms.Application.EnableVisualStyles ();
+		ImportWizardDialog wizard = new ImportWizardDialog ();
+		wizard.DroppedUrls = dropped;
+		wizard.StartupUrl = startup;
 		if (wizard.Run (null) != DialogResult.OK)
 			return 1;
 		Console.WriteLine ("Imported into " + wizard.ProjectFileUrl.ToFileSystemPath ());
@@ -48,6 +52,17 @@ static class Program
 			Console.Error.WriteLine (doc.LastExceptionString);
 			return 1;
 		}
+		bool ok = CreateReimportController (project, doc).ImportAsync ().Result;
+		foreach (string line in ExecContext.Shared.Lines)
+			Console.WriteLine (line);
+		Console.WriteLine ((ok ? "Reimported into " : "Reimport failed: ") + project.SourceUrl.ToFileSystemPath ());
+		return ok ? 0 : 1;
+	}
+
+	//! A controller that imports the document's sources again into the project without UI,
+	//! deleting the earlier outputs first.
+	public static ImporterController CreateReimportController (CatapultProject project, CatapultImportDitaFile doc)
+	{
 		ImporterController controller = new ImporterController (null);
 		controller.CatapultProject = project;
 		controller.RunWithoutUI = true;
@@ -60,10 +75,6 @@ static class Program
 		IUrl css = project.ContentFolder.AddFolder ("Resources").AddFolder ("Stylesheets").AddFile (doc.Stylesheet.Name);
 		if (!doc.Stylesheet.IsEmpty && css.DoesFileExist ())
 			controller.PrimaryCss = css;
-		bool ok = controller.ImportAsync ().Result;
-		foreach (string line in ExecContext.Shared.Lines)
-			Console.WriteLine (line);
-		Console.WriteLine ((ok ? "Reimported into " : "Reimport failed: ") + project.SourceUrl.ToFileSystemPath ());
-		return ok ? 0 : 1;
+		return controller;
 	}
 }

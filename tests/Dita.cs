@@ -72,4 +72,18 @@ namespace DitaImportTests
 			return DialogResult.OK;
 		}
 	}
+
+	//! Each test starts and ends with no project open in the host.
+	public abstract class HostTest : System.IDisposable
+	{
+		protected HostTest ()
+		{
+			CatapultProject.Current = null;
+		}
+
+		public void Dispose ()
+		{
+			CatapultProject.Current = null;
+		}
+	}
 }

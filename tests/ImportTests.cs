@@ -12,18 +12,8 @@ using Xunit;
 
 namespace DitaImportTests
 {
-	public class ImportTests : IDisposable
+	public class ImportTests : HostTest
 	{
-		public ImportTests ()
-		{
-			CatapultProject.Current = null;
-		}
-
-		public void Dispose ()
-		{
-			CatapultProject.Current = null;
-		}
-
 		//! Goes through the wizard with the sources (and stylesheet) and clicks Finish; result
 		//! answers the result dialog.
 		internal static void Import (ImportWizardDialog w, string[] sources, string css, Func<ResultDialog, DialogResult> result, Func<object, DialogResult> others = null)

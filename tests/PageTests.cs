@@ -10,18 +10,8 @@ using Xunit;
 
 namespace DitaImportTests
 {
-	public class PageTests : IDisposable
+	public class PageTests : HostTest
 	{
-		public PageTests ()
-		{
-			CatapultProject.Current = null;
-		}
-
-		public void Dispose ()
-		{
-			CatapultProject.Current = null;
-		}
-
 		static string[] Rows (WizardDialog w)
 		{
 			return Dita.Control<DataGridView> (w, "SourceFilesDITA", "sync_attribute_SourceFiles").Rows.Cast<DataGridViewRow> ().Select (r => Path.GetFileNameWithoutExtension ((string) r.Tag)).ToArray ();

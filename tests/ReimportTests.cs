@@ -13,18 +13,8 @@ using Xunit;
 
 namespace DitaImportTests
 {
-	public class ReimportTests : IDisposable
+	public class ReimportTests : HostTest
 	{
-		public ReimportTests ()
-		{
-			CatapultProject.Current = null;
-		}
-
-		public void Dispose ()
-		{
-			CatapultProject.Current = null;
-		}
-
 		//! An open project with one import of a two-topic map; intro.htm is then changed.
 		static CatapultProject ImportedProject (out string importFile)
 		{
@@ -174,15 +164,7 @@ namespace DitaImportTests
 			CatapultProject project = ImportedProject (out importFile);
 			TELTATRO.CatapultDitaImportKit.CatapultImportDitaFile doc = new TELTATRO.CatapultDitaImportKit.CatapultImportDitaFile (project);
 			Assert.True (doc.TryLoad (new Url (importFile), false));
-			ImporterController controller = new ImporterController (null);
-			controller.CatapultProject = project;
-			controller.RunWithoutUI = true;
-			controller.DeleteOld = true;
-			controller.ImportDocument = doc;
-			controller.SourceFiles = doc.Files;
-			controller.OutputFiles = doc.GeneratedFiles;
-			controller.TempFolder = Url.GenerateTemporaryDirectory ("DITA Import");
-			controller.RealTargetFolder = project.BaseUrl;
+			ImporterController controller = Program.CreateReimportController (project, doc);
 			controller.ExecContext = new ExecContext { Aborted = true };
 			Assert.ThrowsAny<OperationCanceledException> (() => System.Threading.Tasks.Task.Run (() => controller.ImportAsync ()).GetAwaiter ().GetResult ());
 			Assert.Equal (new[] { false, true, true }, doc.GeneratedFiles.Select (t => t.Url.DoesFileExist ()));

@@ -10,18 +10,8 @@ using Xunit;
 
 namespace DitaImportTests
 {
-	public class WizardTests : IDisposable
+	public class WizardTests : HostTest
 	{
-		public WizardTests ()
-		{
-			CatapultProject.Current = null;
-		}
-
-		public void Dispose ()
-		{
-			CatapultProject.Current = null;
-		}
-
 		[Fact]
 		public void WizardOpensOnItsFirstPage ()
 		{

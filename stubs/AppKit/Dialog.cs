@@ -451,6 +451,18 @@ namespace TELTATRO.AppKit
 			}
 		}
 
+		//! A row of OK and Cancel at the bottom of a stand-in's own dialog.
+		internal void AddOkCancelButtons ()
+		{
+			FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
+			Button cancel = new Button { Text = SharedStrings.DialogCancel, DialogResult = DialogResult.Cancel };
+			Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+			buttons.Controls.AddRange (new Control[] { cancel, ok });
+			Controls.Add (buttons);
+			AcceptButton = ok;
+			CancelButton = cancel;
+		}
+
 		//=================
 		// File dialogs and previews
 

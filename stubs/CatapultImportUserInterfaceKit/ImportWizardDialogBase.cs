@@ -166,15 +166,9 @@ namespace TELTATRO.CatapultImportUserInterfaceKit
 			Text = "Delete Files Changed Since the Last " + importType + " Import";
 			ClientSize = new System.Drawing.Size (520, 320);
 			Label label = new Label { Dock = DockStyle.Top, Height = 36, Text = "These generated files were changed since the last import. Ticked files are deleted and generated again; unticked files are kept." };
-			FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
-			Button cancel = new Button { Text = SharedStrings.DialogCancel, DialogResult = DialogResult.Cancel };
-			Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-			buttons.Controls.AddRange (new Control[] { cancel, ok });
 			Controls.Add (mFiles);
 			Controls.Add (label);
-			Controls.Add (buttons);
-			AcceptButton = ok;
-			CancelButton = cancel;
+			AddOkCancelButtons ();
 		}
 
 		public UrlTimeStampList OutUrls

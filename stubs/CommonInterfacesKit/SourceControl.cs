@@ -25,7 +25,6 @@ namespace TELTATRO.CommonInterfacesKit.SourceControl
 	{
 		public Url Url { get; set; }
 		public DateTime TimeStamp { get; set; }
-		public bool IsCheckedOut { get; set; }
 	}
 
 	public class SourceControlProvider
@@ -36,7 +35,6 @@ namespace TELTATRO.CommonInterfacesKit.SourceControl
 		public KeepCheckedOutActionType KeepCheckedOutAction { get; set; }
 		public Dictionary<Url, SourceControlItem> ItemMap { get; } = new Dictionary<Url, SourceControlItem> ();
 		public Dictionary<Url, DateTime> Watches { get; } = new Dictionary<Url, DateTime> ();
-		public UrlList PendingChanges { get; private set; } = new UrlList ();
 
 		//! Makes the files that exist writable.
 		public virtual bool CheckOut (UrlList files, bool showDialogs, bool silent, ExecContext context)
@@ -70,17 +68,15 @@ namespace TELTATRO.CommonInterfacesKit.SourceControl
 		{
 			return new SourceControlItem {
 				Url = url,
-				TimeStamp = url.DoesFileExist () ? File.GetLastWriteTimeUtc (url.ToString ()) : DateTime.MinValue,
-				IsCheckedOut = url.DoesFileExist () && !FileSystem.Shared.IsReadOnly (url)
+				TimeStamp = url.DoesFileExist () ? File.GetLastWriteTimeUtc (url.ToString ()) : DateTime.MinValue
 			};
 		}
 
 		//! The writable files below the folder.
 		public virtual UrlList GetPendingChanges (IUrl folder, bool recursive)
 		{
-			PendingChanges = new UrlList (FileSystem.Shared.CollectFiles (folder, "*", recursive ? FileTreeOperation.Recursive : FileTreeOperation.Flat, HiddenAttributeOperation.Include)
+			return new UrlList (FileSystem.Shared.CollectFiles (folder, "*", recursive ? FileTreeOperation.Recursive : FileTreeOperation.Flat, HiddenAttributeOperation.Include)
 				.Where (u => !FileSystem.Shared.IsReadOnly (u)));
-			return PendingChanges;
 		}
 	}
 }

@@ -29,8 +29,6 @@ namespace TELTATRO.CoreKit
 			set { mValues [name] = value; }
 		}
 
-		public bool Contains (string name) { return mValues.ContainsKey (name); }
-
 		public string GetString (string name)
 		{
 			object v = this [name];

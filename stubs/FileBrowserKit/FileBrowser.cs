@@ -93,8 +93,10 @@ namespace TELTATRO.ReplicatedFileSystemKit
 			Root = root;
 		}
 
+		//! Deletes the file or folder; a relative url is below the root.
 		public void Delete (IUrl url)
 		{
+			url = url.ToAbsolute (Root);
 			if (url.DoesDirectoryExist ())
 				FileSystem.Shared.DeleteFolder (url);
 			else

@@ -124,14 +124,8 @@ namespace TELTATRO.XmlStylesEditorKit
 		{
 			Text = "Styles";
 			ClientSize = new Size (520, 400);
-			FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
-			Button cancel = new Button { Text = SharedStrings.DialogCancel, DialogResult = DialogResult.Cancel };
-			Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-			buttons.Controls.AddRange (new Control[] { cancel, ok });
 			Controls.Add (mText);
-			Controls.Add (buttons);
-			AcceptButton = ok;
-			CancelButton = cancel;
+			AddOkCancelButtons ();
 		}
 
 		protected void OpenDocument (XmlStylesDocument doc)
