@@ -36,10 +36,10 @@ namespace DitaImportTests
 			Ui.Show (w, () => {
 				finishEarly = Ui.Find<Button> (w, "mFinish").Enabled;
 				Dita.ToSourceFiles (w);
-				Ui.Click (w.FindPage ("SourceFilesDITA"), "mPickSource");
 				Ui.Click (w, "mBack");
 				seen.Add (Dita.Current (w));
 				Dita.Next (w);
+				Ui.Click (w.FindPage ("SourceFilesDITA"), "mPickSource");
 				Dita.Next (w);
 				seen.Add (Dita.Current (w) + " " + w.WizardSubheading);
 				Dita.Next (w);
@@ -50,6 +50,7 @@ namespace DitaImportTests
 				return DialogResult.Cancel;
 			}, o => Dita.Pick (o, map));
 			Assert.Equal (new[] { "ProjectInfoDITA", "OptionsDITA Options...", "SelectStylesheetDITA", "FinishDITA" }, seen);
+			Assert.Empty (Ui.Messages);
 			Assert.False (finishEarly);
 			Assert.True (finishOnLast);
 			Assert.Equal ("Import DITA Documents...", w.WizardHeading);
