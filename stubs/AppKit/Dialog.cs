@@ -71,8 +71,8 @@ namespace TELTATRO.AppKit
 		protected virtual bool OnControlClicked (Control c) { return false; }
 		protected virtual void OnLoadInitialRegistryItems (Control c)
 		{
-			if (true.Equals (GetControlProperty (c, "saveitems")) && c is ComboBox)
-				SetItems ((ComboBox) c, new UrlList (Registry.GetString (RegistryKey (c, "items"), ""), '|').ToStringList ());
+			if (IsSet (c, "saveitems") && c is ComboBox)
+				SetItems ((ComboBox) c, new StringList (Registry.GetString (RegistryKey (c, "items"), "").Split (new[] { '|' }, StringSplitOptions.RemoveEmptyEntries)));
 		}
 		protected virtual void OnDoBackgroundThreadTask (EventArgs e) { }
 		protected virtual void OnBackgroundThreadFinished (EventArgs e) { }
@@ -88,9 +88,7 @@ namespace TELTATRO.AppKit
 
 		public virtual void OnAddDataGridRow (DataGridView view, object value, string ui)
 		{
-			int i = view.Rows.Add ();
-			view.Rows [i].Tag = value.ToString ();
-			view.Rows [i].Cells [0].Value = ui;
+			AddRow (view, ui).Tag = value.ToString ();
 		}
 
 		internal bool IsInitialized
@@ -193,6 +191,7 @@ namespace TELTATRO.AppKit
 		{
 			// Changes made while InSetControl is raised are the program's own and raise no calls.
 			EventHandler changed = (s, e) => { if (InSetControl == 0) { OnSelectedIndexChanged (c); OnUpdateUI (c); } };
+			EventHandler updated = (s, e) => { if (InSetControl == 0) OnUpdateUI (c); };
 			if (c is Button)
 				c.Click += (s, e) => OnControlClicked (c);
 			else if (c is ComboBox)
@@ -200,9 +199,9 @@ namespace TELTATRO.AppKit
 			else if (c is DataGridView)
 				((DataGridView) c).SelectionChanged += changed;
 			else if (c is CheckBox)
-				((CheckBox) c).CheckedChanged += (s, e) => { if (InSetControl == 0) OnUpdateUI (c); };
+				((CheckBox) c).CheckedChanged += updated;
 			if (c is ComboBox || c is TextBox)
-				c.TextChanged += (s, e) => { if (InSetControl == 0) OnUpdateUI (c); };
+				c.TextChanged += updated;
 		}
 
 		internal static IEnumerable<Control> AllControls (Control parent)
@@ -240,7 +239,7 @@ namespace TELTATRO.AppKit
 				if (value == null && withDefaults)
 				{
 					value = GetDefaultValue (c);
-					if (value == null && true.Equals (GetControlProperty (c, "savevalue")))
+					if (value == null && IsSet (c, "savevalue"))
 						value = Registry.GetString (RegistryKey (c, "value"), null);
 				}
 				if (value != null)
@@ -259,9 +258,9 @@ namespace TELTATRO.AppKit
 			foreach (Control c in AllControls (this).Where (c => AttributeName (c) != null))
 			{
 				bag [AttributeName (c)] = GetControlValue (c);
-				if (true.Equals (GetControlProperty (c, "savevalue")))
+				if (IsSet (c, "savevalue"))
 					Registry.Set (RegistryKey (c, "value"), GetControlString (c));
-				if (true.Equals (GetControlProperty (c, "saveitems")) && c is ComboBox && c.Text.Length > 0)
+				if (IsSet (c, "saveitems") && c is ComboBox && c.Text.Length > 0)
 				{
 					StringList items = GetList (c);
 					items.Remove (c.Text);
@@ -298,12 +297,23 @@ namespace TELTATRO.AppKit
 			return v;
 		}
 
+		bool IsSet (Control c, string name)
+		{
+			return true.Equals (GetControlProperty (c, name));
+		}
+
+		//! The delimiter that joins a value list's items in the property bag.
+		string Delimiter (Control c)
+		{
+			return (string) GetControlProperty (c, "delimiter") ?? "|";
+		}
+
 		object GetControlValue (Control c)
 		{
 			if (c is CheckBox)
 				return ((CheckBox) c).Checked;
 			if (c is DataGridView)
-				return string.Join ((string) GetControlProperty (c, "delimiter") ?? "|", GetList (c));
+				return string.Join (Delimiter (c), GetList (c));
 			return c.Text;
 		}
 
@@ -321,13 +331,7 @@ namespace TELTATRO.AppKit
 				if (c is CheckBox)
 					((CheckBox) c).Checked = value is bool ? (bool) value : string.Equals (value.ToString (), "true", StringComparison.OrdinalIgnoreCase);
 				else if (c is DataGridView)
-				{
-					DataGridView view = (DataGridView) c;
-					view.Rows.Clear ();
-					string delimiter = (string) GetControlProperty (c, "delimiter") ?? "|";
-					foreach (string s in value.ToString ().Split (new[] { delimiter }, StringSplitOptions.RemoveEmptyEntries))
-						OnAddDataGridRow (view, s, s);
-				}
+					AddList (c, new StringList (value.ToString ().Split (new[] { Delimiter (c) }, StringSplitOptions.RemoveEmptyEntries)), true);
 				else
 					c.Text = value.ToString ();
 			}
@@ -487,12 +491,17 @@ namespace TELTATRO.AppKit
 
 		public static Stream GetEmptyPreviewStream ()
 		{
-			return new MemoryStream (Encoding.UTF8.GetBytes ("<html><body></body></html>"));
+			return HtmlStream ("");
 		}
 
 		public Stream GetPreviewStream (string text)
 		{
-			return new MemoryStream (Encoding.UTF8.GetBytes ("<html><body><p>" + System.Security.SecurityElement.Escape (text) + "</p></body></html>"));
+			return HtmlStream ("<p>" + TELTATRO.XmlKit.XmlNodeCreator.ToXmlText (text) + "</p>");
+		}
+
+		static Stream HtmlStream (string body)
+		{
+			return new MemoryStream (Encoding.UTF8.GetBytes ("<html><body>" + body + "</body></html>"));
 		}
 
 		//! Puts the two controls side by side in a split container where they stood.

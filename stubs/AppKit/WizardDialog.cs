@@ -127,11 +127,6 @@ namespace TELTATRO.AppKit
 			AcceptButton = last ? mFinish : mNext;
 		}
 
-		protected override void OnDialogInit (EventArgs e)
-		{
-			base.OnDialogInit (e);
-		}
-
 		protected override void OnShown (EventArgs e)
 		{
 			if (mCurrent == null && mPages.Count > 0)

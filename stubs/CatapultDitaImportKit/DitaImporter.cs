@@ -122,8 +122,9 @@ namespace TELTATRO.CatapultDitaImportKit
 		string ConvertTopic (Url source, XmlDocument dita, IUrl sourceRoot)
 		{
 			string folder = "Content";
-			if (!ImportDocument.SaveContentToOneFolder && source.ToFolder ().ToRelative (sourceRoot).ToString () != source.ToFolder ().ToString ())
-				folder = Path.Combine (folder, source.ToFolder ().ToRelative (sourceRoot).ToString ());
+			IUrl below = source.ToFolder ().ToRelative (sourceRoot);
+			if (!ImportDocument.SaveContentToOneFolder && below.ToString () != source.ToFolder ().ToString ())
+				folder = Path.Combine (folder, below.ToString ());
 			string relative = Path.Combine (folder, source.NameWithoutExtension + ".htm");
 
 			XmlDocument doc = new XmlDocument ();

@@ -111,10 +111,11 @@ namespace TELTATRO.CatapultImportUserInterfaceKit
 		//! there or among the working project's imports.
 		protected IUrl GenerateUniqueSavePath (Url url, string folder)
 		{
+			IUrl target = new Url (folder);
 			string name = url.Name;
-			for (int i = 1; new Url (folder).AddFile (name).DoesFileExist () || mWorkingProject.ImportFileFolder.AddFile (name).DoesFileExist (); i++)
+			for (int i = 1; target.AddFile (name).DoesFileExist () || mWorkingProject.ImportFileFolder.AddFile (name).DoesFileExist (); i++)
 				name = url.NameWithoutExtension + i + "." + url.Extension;
-			return new Url (folder).AddFile (name);
+			return target.AddFile (name);
 		}
 
 		protected override async void OnFinish ()
@@ -124,8 +125,6 @@ namespace TELTATRO.CatapultImportUserInterfaceKit
 			string name = PropertyBag.GetString ("attribute_ProjectName");
 			string folder = PropertyBag.GetString ("attribute_ProjectFolder");
 			bool isNew = CurrentProject == null || (name != null && !new Url (folder).AddFolder (name).EqualsPlainNoCase (CurrentProject.BaseUrl));
-			if (TempFolder == null)
-				ScanSourceFiles ();
 			if (isNew)
 			{
 				mWorkingProject = new CatapultProject { SourceUrl = TempFolder.AddFile (name + "." + CatapultProject.Extension) };

@@ -9,9 +9,9 @@ namespace TELTATRO.CoreKit
 	public enum FileTreeOperation { Flat, Recursive }
 	public enum HiddenAttributeOperation { Exclude, Include }
 	public enum FileCopy { OverwriteExistingFile, DoNotOverwriteExistingFile }
-	public enum FolderCopy { Always, WhenNotEmpty }
+	public enum FolderCopy { WhenNotEmpty }
 	public enum ReadOnlyAction { Keep, Override }
-	public enum PostCopyAction { UpdateAllFiles, DoNotUpdateUnChangedFiles }
+	public enum PostCopyAction { DoNotUpdateUnChangedFiles }
 
 	public class FileSystem
 	{
@@ -30,25 +30,21 @@ namespace TELTATRO.CoreKit
 			return list;
 		}
 
-		//! Copies the files below src that match pattern into target.
+		//! Copies the files below src that match pattern into target; folders are made only for
+		//! the files copied into them.
 		public void CopyContents (FileCopy copy, IUrl src, IUrl target, string pattern, StringList exclude, FileTreeOperation tree,
 			FolderCopy folders, ReadOnlyAction readOnly, PostCopyAction post, ExecContext context)
 		{
 			SearchOption option = tree == FileTreeOperation.Recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-			if (folders == FolderCopy.Always)
-				Directory.CreateDirectory (target.ToString ());
 			foreach (string file in Directory.GetFiles (src.ToString (), pattern, option))
 			{
 				IUrl relative = new Url (file).ToRelative (src);
 				if (exclude != null && exclude.Contains (relative.ToString ()))
 					continue;
 				IUrl to = relative.ToAbsolute (target);
-				bool exists = to.DoesFileExist ();
-				if (exists && copy == FileCopy.DoNotOverwriteExistingFile)
+				if (to.DoesFileExist () && copy == FileCopy.DoNotOverwriteExistingFile)
 					continue;
-				if (exists && post == PostCopyAction.DoNotUpdateUnChangedFiles && File.ReadAllBytes (file).SequenceEqual (File.ReadAllBytes (to.ToString ())))
-					continue;
-				if (exists && IsReadOnly (to))
+				if (IsReadOnly (to))
 				{
 					if (readOnly == ReadOnlyAction.Keep)
 						continue;
