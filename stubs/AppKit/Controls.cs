@@ -61,10 +61,8 @@ namespace TELTATRO.AppKit
 
 		void Show (string message, MessageBoxIcon icon)
 		{
-			if (ModalHost.Answer != null)
-				ModalHost.Answer (message);
-			else
-				MessageBox.Show (mOwner, message, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, icon);
+			Dialog.OnUIThread (mOwner, () => ModalHost.Answer != null ? ModalHost.Answer (message)
+				: MessageBox.Show (mOwner, message, System.Windows.Forms.Application.ProductName, MessageBoxButtons.OK, icon));
 		}
 	}
 

@@ -56,7 +56,15 @@ namespace TELTATRO.AppKit
 
 		public DialogResult Run (Control owner)
 		{
-			return ShowDialog (owner);
+			return OnUIThread (owner, () => ShowDialog (owner));
+		}
+
+		//! Called from a worker thread, runs the call on the thread of the owner, or else of an
+		//! open form, and hands back its result: forms are shown on the UI thread only.
+		internal static T OnUIThread<T> (Control owner, Func<T> call)
+		{
+			Control ui = owner != null && owner.IsHandleCreated ? owner : System.Windows.Forms.Application.OpenForms.Cast<Form> ().FirstOrDefault (f => f.IsHandleCreated);
+			return ui != null && ui.InvokeRequired ? (T) ui.Invoke (call) : call ();
 		}
 
 		//=================
