@@ -109,6 +109,35 @@ namespace DitaImportTests
 			Assert.Single (project.CollectImports ());
 		}
 
+		[Fact]
+		public void TopicImagesAreCopiedBesideTheTopicUnlessTheProjectKeepsThem ()
+		{
+			CatapultProject project = Dita.OpenProject ();
+			string folder = Ui.NewFolder ();
+			string images = Path.Combine (project.ContentFolder.ToString (), "images");
+			Directory.CreateDirectory (Path.Combine (folder, "images"));
+			Directory.CreateDirectory (images);
+			File.WriteAllText (Path.Combine (folder, "images", "a.png"), "new a");
+			File.WriteAllText (Path.Combine (folder, "images", "b.png"), "new b");
+			File.WriteAllText (Path.Combine (images, "b.png"), "mine");
+			string map = Dita.Map (folder, "pics", Dita.Topic (folder, "pics", "Pictures", "<p><image href=\"images/a.png\"/><image href=\"images/b.png\"/></p>"));
+			Import (new ImportWizardDialog (), new[] { map }, null, rd => DialogResult.OK);
+			Assert.Contains ("<img src=\"images/a.png\" />", File.ReadAllText (Path.Combine (images, "..", "pics.htm")));
+			Assert.Equal ("new a", File.ReadAllText (Path.Combine (images, "a.png")));
+			Assert.Equal ("mine", File.ReadAllText (Path.Combine (images, "b.png")));
+
+			string output = null;
+			map = Dita.Map (folder, "gone", Dita.Topic (folder, "gone", "Gone", "<image href=\"images/gone.png\"/>"));
+			Import (new ImportWizardDialog (), new[] { map }, null, rd => DialogResult.OK, o => {
+				if (!(o is ImportProgressDialog) || !Ui.Find<Button> ((Control) o, "mSaveLog").Enabled)
+					return DialogResult.None;
+				output = Output ((Control) o);
+				return DialogResult.Cancel;
+			});
+			Assert.Contains ("DITA Importer: Could not find file", output);
+			Assert.False (File.Exists (Path.Combine (images, "..", "gone.htm")));
+		}
+
 		static string Output (Control dialog)
 		{
 			return Ui.Find<TabControl> (dialog, "mOutputBox").TabPages [0].Controls [0].Text;

@@ -142,6 +142,7 @@ namespace DitaImportTests
 		{
 			string importFile;
 			CatapultProject project = ImportedProject (out importFile);
+			File.WriteAllText (project.SourceUrl.ToString (), "<CatapultProject SourceControl=\"Local\" />");
 			string exe = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "DitaImportExample.exe");
 			ProcessStartInfo start = new ProcessStartInfo ("mono", "\"" + exe + "\" \"" + project.SourceUrl + "\" --reimport \"" + importFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
 			start.EnvironmentVariables ["DISPLAY"] = ":no-display";
@@ -150,11 +151,13 @@ namespace DitaImportTests
 				string output = p.StandardOutput.ReadToEnd ();
 				Assert.True (p.WaitForExit (60000));
 				Assert.Equal (0, p.ExitCode);
+				Assert.Contains ("Checked out " + project.SourceUrl, output);
 				Assert.Contains ("Wrote Content/intro.htm", output);
 				Assert.Contains ("Copying generated files to " + project.BaseUrl, output);
 				Assert.EndsWith ("Reimported into " + project.SourceUrl + Environment.NewLine, output);
 			}
 			Assert.Contains ("<h1>Introduction</h1>", Content (project, "intro.htm"));
+			Assert.True (FileSystem.Shared.IsReadOnly (project.CollectImports ().Single ()));
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the host's CatapultDitaImportKit (TELTATRO.CatapultDitaImportKit): the DITA
 // converter. Each topic reached from the source files (a map's topicrefs in order) becomes an
-// XHTML topic under the temporary project's Content folder, and each map a TOC.
+// XHTML topic under the temporary project's Content folder, and each map a TOC. The images that a
+// topic shows are copied beside the converted topic.
 using System;
 using System.IO;
 using System.Linq;
@@ -64,7 +65,7 @@ namespace TELTATRO.CatapultDitaImportKit
 				toc.AppendChild (toc.CreateElement ("CatapultToc"));
 				if (!ConvertRefs (doc.DocumentElement, source.ToFolder (), sourceRoot, toc.DocumentElement))
 					return;
-				Write (TemporaryProject.TocFolder.AddFile (source.NameWithoutExtension + "." + CatapultTocFile.Extension), toc);
+				Write (TemporaryProject.TocFolder.AddFile (source.NameWithoutExtension + "." + CatapultTocFile.Extension), toc.Save);
 			}
 		}
 
@@ -148,7 +149,19 @@ namespace TELTATRO.CatapultDitaImportKit
 			foreach (XmlNode n in dita.DocumentElement.ChildNodes)
 				if (n.LocalName == "title" || n.LocalName == "shortdesc" || n.LocalName.EndsWith ("body"))
 					Convert (n, body, 1);
-			return Write (TemporaryProject.BaseUrl.AddFile (relative), doc) ? relative : null;
+			foreach (XmlElement img in doc.GetElementsByTagName ("img", Xhtml).Cast<XmlElement> ().ToList ())
+				if (!CopyImage (source, relative, img.GetAttribute ("src")))
+					return null;
+			return Write (TemporaryProject.BaseUrl.AddFile (relative), doc.Save) ? relative : null;
+		}
+
+		//! Copies the image from beside the source topic to the same path beside the converted one.
+		bool CopyImage (Url topic, string relative, string src)
+		{
+			Url image = new Url (new Url (src).ToAbsolute (topic.ToFolder ()).ToFileSystemPath ());
+			FilesToConvert.AddUnique (image);
+			IUrl copy = new Url (Path.GetFullPath (Path.Combine (TemporaryProject.BaseUrl.ToString (), Path.GetDirectoryName (relative), src)));
+			return Write (copy, path => File.Copy (image.ToString (), path, true));
 		}
 
 		//! Copies a DITA node into the XHTML parent, each element as the tag that the styles give it
@@ -164,6 +177,12 @@ namespace TELTATRO.CatapultDitaImportKit
 			if (!(node is XmlElement))
 				return;
 			XmlElement source = (XmlElement) node;
+			if (source.LocalName == "image" && source.HasAttribute ("href"))
+			{
+				XmlElement img = (XmlElement) parent.AppendChild (parent.OwnerDocument.CreateElement ("img", Xhtml));
+				img.SetAttribute ("src", source.GetAttribute ("href"));
+				return;
+			}
 			string tag = mStyles.GetTag (source.LocalName);
 			if (tag != null && source.LocalName == "title" && level > 1)
 				tag = "h" + Math.Min (level, 6);
@@ -188,7 +207,7 @@ namespace TELTATRO.CatapultDitaImportKit
 		}
 
 		//! Writes the file unless it is one that must not be overwritten.
-		bool Write (IUrl url, XmlDocument doc)
+		bool Write (IUrl url, Action<string> save)
 		{
 			string relative = url.ToRelative (TemporaryProject.BaseUrl).ToString ().Replace ('\\', '/');
 			if (NonOverwritableFiles.Any (f => string.Equals (f.Replace ('\\', '/'), relative, StringComparison.OrdinalIgnoreCase)))
@@ -199,7 +218,7 @@ namespace TELTATRO.CatapultDitaImportKit
 			try
 			{
 				Directory.CreateDirectory (url.ToFolderPath ());
-				doc.Save (url.ToString ());
+				save (url.ToString ());
 				OutputUrls.Add (url.ToUrl ());
 				ExecContext.LogStandard ("Wrote {0}", relative);
 				return true;

@@ -48,10 +48,17 @@ namespace TELTATRO.CatapultProjectKit
 			doc.Save (SourceUrl.ToString ());
 		}
 
+		//! Reads the project file; a SourceControl attribute ("Git", "Subversion" or another
+		//! provider's name) binds the project to a provider over its folder.
 		public static CatapultProject Open (IUrl url)
 		{
-			new XmlDocument ().Load (url.ToString ());
-			return new CatapultProject { SourceUrl = new Url (url.ToFileSystemPath ()) };
+			XmlDocument doc = new XmlDocument ();
+			doc.Load (url.ToString ());
+			CatapultProject project = new CatapultProject { SourceUrl = new Url (url.ToFileSystemPath ()) };
+			string binding = doc.DocumentElement.GetAttribute ("SourceControl");
+			if (binding.Length > 0)
+				project.SourceControlProvider = new SourceControlProvider { IsGit = binding == "Git", IsSubversion = binding == "Subversion", WorkingFolder = project.BaseUrl };
+			return project;
 		}
 
 		public UrlList CollectImports ()
