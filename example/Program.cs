@@ -42,8 +42,8 @@ public static class Program
 		return 0;
 	}
 
-	//! The host's auto-reimport before output: the import document's sources are imported again
-	//! into the project without UI, replacing the earlier outputs.
+	//! The host's auto-reimport before output: the sources of an import whose AutoSync is on are
+	//! imported again into the project without UI, replacing the earlier outputs.
 	static int Reimport (CatapultProject project, Url importFile)
 	{
 		CatapultImportDitaFile doc = new CatapultImportDitaFile (project);
@@ -51,6 +51,11 @@ public static class Program
 		{
 			Console.Error.WriteLine (doc.LastExceptionString);
 			return 1;
+		}
+		if (!doc.AutoSync)
+		{
+			Console.WriteLine ("Auto-reimport is off for " + importFile.ToFileSystemPath () + ": nothing imported.");
+			return 0;
 		}
 		bool ok = CreateReimportController (project, doc).ImportAsync ().Result;
 		foreach (string line in ExecContext.Shared.Lines)

@@ -35,29 +35,32 @@ namespace DitaImportTests
 		}
 
 		[Fact]
-		public void ProjectPageStartsFromDefaultsAndMakesAnExistingNameUnique ()
+		public void ProjectPageStartsFromSavedOrDefaultValuesAndMakesAnExistingNameUnique ()
 		{
+			// Nothing saved yet: the defaults; the values of a page left with Next are saved.
+			Environment.SetEnvironmentVariable ("XDG_CONFIG_HOME", Ui.NewFolder ());
 			string folder = Ui.NewFolder ();
-			Directory.CreateDirectory (Path.Combine (folder, "Guide"));
 			string[] defaults = null;
 			ImportWizardDialog w = new ImportWizardDialog (true);
 			Ui.Show (w, () => {
 				Dita.Next (w);
 				defaults = new[] { Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectName").Text, Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectFolder").Text };
+				Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectFolder").Text = folder;
+				Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectName").Text = "Guide";
+				Dita.Next (w);
 				return DialogResult.Cancel;
 			});
 			Assert.Equal (new[] { "NewProject", Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.MyDocuments), "My Projects") }, defaults);
 
-			string name = null;
+			Directory.CreateDirectory (Path.Combine (folder, "Guide"));
+			string[] saved = null;
 			w = new ImportWizardDialog (true);
-			w.PropertyBag ["attribute_ProjectFolder"] = folder;
-			w.PropertyBag ["attribute_ProjectName"] = "Guide";
 			Ui.Show (w, () => {
 				Dita.Next (w);
-				name = Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectName").Text;
+				saved = new[] { Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectName").Text, Dita.Control<ComboBox> (w, "ProjectInfoDITA", "sync_attribute_ProjectFolder").Text };
 				return DialogResult.Cancel;
 			});
-			Assert.Equal ("Guide1", name);
+			Assert.Equal (new[] { "Guide1", folder }, saved);
 		}
 
 		[Fact]

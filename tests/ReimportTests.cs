@@ -70,6 +70,7 @@ namespace DitaImportTests
 			Assert.DoesNotContain ("intro.htm", results);
 			Assert.NotEqual (setupTime, File.GetLastWriteTime (setup));
 			Assert.Contains ("<h2>Steps</h2>", Content (project, "setup.htm"));
+			Assert.Equal (importFile, project.CollectImports ().Single ().ToString ());
 		}
 
 		[Fact]
@@ -132,17 +133,15 @@ namespace DitaImportTests
 
 			RecordingProvider git = new RecordingProvider { IsGit = true, WorkingFolder = project.BaseUrl };
 			project.SourceControlProvider = git;
-			ImportTests.Import (new ImportWizardDialog (), new[] { Dita.TwoTopicMap () }, null, rd => DialogResult.OK);
+			string folder = Ui.NewFolder ();
+			ImportTests.Import (new ImportWizardDialog (), new[] { Dita.Map (folder, "more", Dita.Topic (folder, "more", "More", "<p/>")) }, null, rd => DialogResult.OK);
 			Assert.Empty (git.Watches);
 			Assert.Equal (new[] { "CheckOut 2", "GetPendingChanges" }, git.Calls);
 		}
 
-		[Fact]
-		public void TheExampleReimportsWithoutUI ()
+		//! Runs the example's --reimport of the import file and returns what it printed.
+		static string RunReimport (CatapultProject project, string importFile)
 		{
-			string importFile;
-			CatapultProject project = ImportedProject (out importFile);
-			File.WriteAllText (project.SourceUrl.ToString (), "<CatapultProject SourceControl=\"Local\" />");
 			string exe = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "DitaImportExample.exe");
 			ProcessStartInfo start = new ProcessStartInfo ("mono", "\"" + exe + "\" \"" + project.SourceUrl + "\" --reimport \"" + importFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
 			start.EnvironmentVariables ["DISPLAY"] = ":no-display";
@@ -151,11 +150,28 @@ namespace DitaImportTests
 				string output = p.StandardOutput.ReadToEnd ();
 				Assert.True (p.WaitForExit (60000));
 				Assert.Equal (0, p.ExitCode);
-				Assert.Contains ("Checked out " + project.SourceUrl, output);
-				Assert.Contains ("Wrote Content/intro.htm", output);
-				Assert.Contains ("Copying generated files to " + project.BaseUrl, output);
-				Assert.EndsWith ("Reimported into " + project.SourceUrl + Environment.NewLine, output);
+				return output;
 			}
+		}
+
+		[Fact]
+		public void TheExampleReimportsWithoutUIWhereAutoSyncIsOn ()
+		{
+			string importFile;
+			CatapultProject project = ImportedProject (out importFile);
+			File.WriteAllText (project.SourceUrl.ToString (), "<CatapultProject SourceControl=\"Local\" />");
+			Assert.Equal ("Auto-reimport is off for " + importFile + ": nothing imported." + Environment.NewLine, RunReimport (project, importFile));
+			Assert.Equal ("<html>edited</html>", Content (project, "intro.htm"));
+
+			TELTATRO.CatapultDitaImportKit.CatapultImportDitaFile doc = new TELTATRO.CatapultDitaImportKit.CatapultImportDitaFile (project);
+			Assert.True (doc.TryLoad (new Url (importFile), false));
+			doc.AutoSync = true;
+			doc.Save (new Url (importFile));
+			string output = RunReimport (project, importFile);
+			Assert.Contains ("Checked out " + project.SourceUrl, output);
+			Assert.Contains ("Wrote Content/intro.htm", output);
+			Assert.Contains ("Copying generated files to " + project.BaseUrl, output);
+			Assert.EndsWith ("Reimported into " + project.SourceUrl + Environment.NewLine, output);
 			Assert.Contains ("<h1>Introduction</h1>", Content (project, "intro.htm"));
 			Assert.True (FileSystem.Shared.IsReadOnly (project.CollectImports ().Single ()));
 		}

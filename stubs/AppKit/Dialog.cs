@@ -246,9 +246,10 @@ namespace TELTATRO.AppKit
 				object value = bag == null ? null : bag [AttributeName (c)];
 				if (value == null && withDefaults)
 				{
-					value = GetDefaultValue (c);
-					if (value == null && IsSet (c, "savevalue"))
+					if (IsSet (c, "savevalue"))
 						value = Registry.GetString (RegistryKey (c, "value"), null);
+					if (value == null)
+						value = GetDefaultValue (c);
 				}
 				if (value != null)
 					SetControl (c, value);

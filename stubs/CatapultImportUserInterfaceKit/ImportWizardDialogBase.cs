@@ -108,12 +108,12 @@ namespace TELTATRO.CatapultImportUserInterfaceKit
 		}
 
 		//! The url's name in the folder, with a number added where a file of that name exists
-		//! there or among the working project's imports.
+		//! there.
 		protected IUrl GenerateUniqueSavePath (Url url, string folder)
 		{
 			IUrl target = new Url (folder);
 			string name = url.Name;
-			for (int i = 1; target.AddFile (name).DoesFileExist () || mWorkingProject.ImportFileFolder.AddFile (name).DoesFileExist (); i++)
+			for (int i = 1; target.AddFile (name).DoesFileExist (); i++)
 				name = url.NameWithoutExtension + i + "." + url.Extension;
 			return target.AddFile (name);
 		}
