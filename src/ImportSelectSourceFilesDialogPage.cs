@@ -141,22 +141,23 @@ public class ImportSelectSourceFilesDialogPage : Dialog {
     }
 
   /// <summary>
-  /// Moves the selected block one place down as a unit. The target is computed as one past the last
-  /// selected row's index, then clamped to the length of the remaining list. For example, with 5
-  /// rows and rows 1 and 2 selected, i starts at 3 and is then clamped to the 3 kept rows, so the
-  /// block lands after the last row.
+  /// Moves the selected block one place down as a unit. The target is one past the first selected
+  /// row's index among the kept rows, clamped to their count. For example, with 5 rows and rows 1
+  /// and 2 selected, the block lands after the row that followed it.
   /// </summary>
   protected void MoveDown ()
     {
-    int i = this.sync_attribute_SourceFiles.SelectedRows[this.sync_attribute_SourceFiles.SelectedRows.Count-1].Index;
+    int i = GetFirstSelectedRowIndex(this.sync_attribute_SourceFiles);
     i++;
     UrlList moving = new UrlList();
     
-    // The moved block keeps the order of SelectedRows, which in WinForms is not guaranteed to be
-    // the grid order.
-    foreach (DataGridViewRow row in this.sync_attribute_SourceFiles.SelectedRows)
+    // The moved block keeps the grid order; SelectedRows in WinForms does not.
+    foreach (DataGridViewRow row in this.sync_attribute_SourceFiles.Rows)
       {
-      moving.Add(new Url((String) row.Tag));
+      if (row.Selected)
+        {
+        moving.Add(new Url((String) row.Tag));
+        }
       }
     
     UrlList keep = new UrlList();
@@ -192,9 +193,12 @@ public class ImportSelectSourceFilesDialogPage : Dialog {
     i--;
     UrlList moving = new UrlList();
     
-    foreach (DataGridViewRow row in this.sync_attribute_SourceFiles.SelectedRows)
+    foreach (DataGridViewRow row in this.sync_attribute_SourceFiles.Rows)
       {
-      moving.Add(new Url((String) row.Tag));
+      if (row.Selected)
+        {
+        moving.Add(new Url((String) row.Tag));
+        }
       }
     
     UrlList keep = new UrlList();

@@ -17,13 +17,12 @@ namespace DitaImportTests
 			return Dita.Control<DataGridView> (w, "SourceFilesDITA", "sync_attribute_SourceFiles").Rows.Cast<DataGridViewRow> ().Select (r => Path.GetFileNameWithoutExtension ((string) r.Tag)).ToArray ();
 		}
 
-		//! The rows, with the selected ones (in sorted order) in brackets.
+		//! The rows, with each run of selected ones in brackets.
 		static string Selection (WizardDialog w)
 		{
 			DataGridView grid = Dita.Control<DataGridView> (w, "SourceFilesDITA", "sync_attribute_SourceFiles");
 			string[] rows = Rows (w);
-			string unselected = string.Concat (Enumerable.Range (0, rows.Length).Select (i => grid.Rows [i].Selected ? "*" : rows [i]));
-			return unselected.Replace (new string ('*', grid.SelectedRows.Count), "[" + string.Concat (grid.SelectedRows.Cast<DataGridViewRow> ().Select (r => rows [r.Index]).OrderBy (x => x)) + "]");
+			return string.Concat (Enumerable.Range (0, rows.Length).Select (i => grid.Rows [i].Selected ? "[" + rows [i] + "]" : rows [i])).Replace ("][", "");
 		}
 
 		static void Select (WizardDialog w, params int[] rows)
@@ -118,8 +117,8 @@ namespace DitaImportTests
 		public void SourceListAddsAfterTheSelectionRemovesAndMovesBlocks ()
 		{
 			string folder = Ui.NewFolder ();
-			string[] f = "a b c d".Split (' ').Select (n => Dita.Topic (folder, n, n, "<p/>")).ToArray ();
-			var picks = new System.Collections.Generic.Queue<string[]> (new[] { new[] { f [0], f [1] }, new[] { f [2], f [0] }, new[] { f [3] } });
+			string[] f = "a b c d e".Split (' ').Select (n => Dita.Topic (folder, n, n, "<p/>")).ToArray ();
+			var picks = new System.Collections.Generic.Queue<string[]> (new[] { new[] { f [0], f [1] }, new[] { f [2], f [0] }, new[] { f [3], f [4] } });
 			var states = new System.Collections.Generic.List<string> ();
 			ImportWizardDialog w = new ImportWizardDialog (true);
 			Ui.Show (w, () => {
@@ -131,17 +130,21 @@ namespace DitaImportTests
 				states.Add (string.Concat (Rows (w)));
 				Select (w);
 				Ui.Click (page, "mPickSource");
-				Select (w, 1, 2);
+				// Selected from the lower row up: click, then Shift+click above.
+				Select (w, 2, 1);
 				Ui.Click (page, "mDown");
 				states.Add (Selection (w));
 				Ui.Click (page, "mUp");
 				Ui.Click (page, "mUp");
 				states.Add (Selection (w));
+				Select (w, 0, 1);
+				Ui.Click (page, "mDown");
+				states.Add (Selection (w));
 				Ui.Click (page, "mRemove");
 				states.Add (string.Concat (Rows (w)) + ":" + w.AcceptPropertyBag.GetString ("attribute_SourceFiles").Split ('|').Length);
 				return DialogResult.Cancel;
 			}, o => Dita.Pick (o, picks.Dequeue ()));
-			Assert.Equal (new[] { "acb", "ad[bc]", "[bc]ad", "ad:2" }, states);
+			Assert.Equal (new[] { "acb", "ad[cb]e", "[cb]ade", "a[cb]de", "ade:3" }, states);
 			Assert.Equal (new[] { f [0] + ":\n\nThis file is already in the list." }, Ui.Messages);
 		}
 
