@@ -418,8 +418,8 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			}
 
 
-			// Stays null when the job runs to the end; the job sets it to false only when deleting
-			// old files or copying the generated files fails.
+			// Stays null until the job has run; the job sets it to false when deleting old files or
+			// copying the generated files fails, and to true when it runs to the end.
 			bool? success = null;
 			System.Action job = () =>
 			{
@@ -493,6 +493,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
                     // refresh versions
                     mProject.SourceControlProvider.GetPendingChanges(mProject.SourceControlProvider.WorkingFolder, true);
                 }
+				success = true;
 			};
 
 			if (mRunWithoutUI == false)
@@ -521,7 +522,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 				DeleteFolder(mTempTargetFolder);
 				DeleteFolder(mTempFolder);
 				
-				return (bool)success; // we know we need to return false
+				return (bool)success;
 			}
 			
 			return true;
