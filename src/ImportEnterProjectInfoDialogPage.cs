@@ -207,6 +207,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
                     // picked path.
                     this.RootDialog.UpdateUITree(this.mPickTarget);
                 }
+                picker.Dispose();
                 return true;
             }
 
