@@ -94,20 +94,20 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			// create table columns
 			mTable.Columns.Clear();
 
-			DataGridViewTextBoxColumn idColumn = new DataGridViewTextBoxColumn ();
-			idColumn.Name = "File"; idColumn.HeaderText = S.Get(6, "File"); idColumn.ReadOnly = true;
-			idColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells; idColumn.Resizable = DataGridViewTriState.True;
-			mTable.Columns.Add(idColumn);
+			DataGridViewTextBoxColumn fileColumn = new DataGridViewTextBoxColumn ();
+			fileColumn.Name = "File"; fileColumn.HeaderText = S.Get(6, "File"); fileColumn.ReadOnly = true;
+			fileColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells; fileColumn.Resizable = DataGridViewTriState.True;
+			mTable.Columns.Add(fileColumn);
 
-			DataGridViewTextBoxColumn messageColumn = new DataGridViewTextBoxColumn ();
-			messageColumn.Name = "Type"; messageColumn.HeaderText = S.Get(8, "Type"); messageColumn.ReadOnly = true;
-			messageColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells; messageColumn.Resizable = DataGridViewTriState.True;
-			mTable.Columns.Add(messageColumn);
+			DataGridViewTextBoxColumn typeColumn = new DataGridViewTextBoxColumn ();
+			typeColumn.Name = "Type"; typeColumn.HeaderText = S.Get(8, "Type"); typeColumn.ReadOnly = true;
+			typeColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells; typeColumn.Resizable = DataGridViewTriState.True;
+			mTable.Columns.Add(typeColumn);
 
-			DataGridViewTextBoxColumn pageColumn = new DataGridViewTextBoxColumn ();
-			pageColumn.Name = "Folder"; pageColumn.HeaderText = S.Get(9, "Folder"); pageColumn.ReadOnly = true;
-			pageColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet; pageColumn.Resizable = DataGridViewTriState.True;
-			mTable.Columns.Add(pageColumn);
+			DataGridViewTextBoxColumn folderColumn = new DataGridViewTextBoxColumn ();
+			folderColumn.Name = "Folder"; folderColumn.HeaderText = S.Get(9, "Folder"); folderColumn.ReadOnly = true;
+			folderColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet; folderColumn.Resizable = DataGridViewTriState.True;
+			mTable.Columns.Add(folderColumn);
 
 			DataGridViewTextBoxColumn fillerColumn = new DataGridViewTextBoxColumn ();
 			fillerColumn.Name = "Filler"; fillerColumn.HeaderText = "";fillerColumn.ReadOnly = true;
