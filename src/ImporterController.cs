@@ -90,10 +90,10 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			}
 			
 			// Only earlier outputs that still exist on disk are shown for confirmation.
-			UrlTimeStampList andTime = mOutputFiles.ToChangedList();
+			UrlTimeStampList changedFiles = mOutputFiles.ToChangedList();
 
 			UrlTimeStampList files = new UrlTimeStampList();
-			foreach (UrlTimeStamp uts in andTime)
+			foreach (UrlTimeStamp uts in changedFiles)
 			{
 				if (uts.Url.DoesFileExist())
 				{
@@ -105,12 +105,12 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			if (files.Count != 0 && mRunWithoutUI == false)
 			{
 				// Confirm deletion of files in a dialog
-				using (ConfirmDeleteDialog ugd = new ConfirmDeleteDialog("DITA"))
+				using (ConfirmDeleteDialog confirmDialog = new ConfirmDeleteDialog("DITA"))
 				{
-					ugd.OutUrls = files;
+					confirmDialog.OutUrls = files;
 
 					// Show the dialog
-					if (ugd.Run(mRefControl) == DialogResult.Cancel)
+					if (confirmDialog.Run(mRefControl) == DialogResult.Cancel)
 					{
 						// User cancelled!
 						return false;
@@ -120,7 +120,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 					mDeleteFiles = mOutputFiles.ToUrlList();
 					// Files the user chooses to keep are taken out of the delete list, so they are
 					// never deleted and end up protected from overwriting below.
-					mDeleteFiles.RemoveEqual(ugd.FilesToKeep);
+					mDeleteFiles.RemoveEqual(confirmDialog.FilesToKeep);
 				}
 			}
 			else
