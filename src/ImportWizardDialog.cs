@@ -77,10 +77,10 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 					PropertyBag ["attribute_SourceFiles"] = StartupUrl.ToFileSystemPath ();
 				}
 			} else if (DroppedUrls != null) { 
-				ImportEnterProjectInfoDialogPage page1 = (ImportEnterProjectInfoDialogPage) FindPage ("ProjectInfo" + ImportType);
+				ImportEnterProjectInfoDialogPage projectInfoPage = (ImportEnterProjectInfoDialogPage) FindPage ("ProjectInfo" + ImportType);
 				// Dropped files go into the open project, so it is assumed that CurrentProject is
 				// non-null on this path. The wizard then jumps straight to source selection.
-				page1.ProjectUrl = CurrentProject.SourceUrl;
+				projectInfoPage.ProjectUrl = CurrentProject.SourceUrl;
                 PropertyBag["attribute_SourceFiles"] = DroppedUrls.ToString("|");
 				SelectPage ("SourceFilesDITA");
 			}
