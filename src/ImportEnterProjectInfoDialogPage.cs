@@ -247,10 +247,10 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 
 			// If the saved or default name already exists as a folder in the chosen location, a
 			// unique name is generated up front, so the user is not stopped at validation.
-			IUrl p = new Url (this.sync_attribute_ProjectFolder.Text);
-			IUrl pp = p.AddFile (this.sync_attribute_ProjectName.Text);
+			IUrl folder = new Url (this.sync_attribute_ProjectFolder.Text);
+			IUrl projectFolder = folder.AddFile (this.sync_attribute_ProjectName.Text);
 
-			if (pp.DoesDirectoryExist ())
+			if (projectFolder.DoesDirectoryExist ())
 			{
 				this.GenerateAndSetUniqueFile (this.sync_attribute_ProjectName, this.sync_attribute_ProjectFolder, Url.UserDocumentsPath.AddFolder (SharedStrings.MyProjects));
 			}
@@ -267,8 +267,8 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 			string n = this.GetControlString (this.sync_attribute_ProjectName);
 			string f = this.GetControlString (this.sync_attribute_ProjectFolder);
 
-			Url pp = new Url (f);
-			pp.AppendFolder (n);
+			Url projectFolder = new Url (f);
+			projectFolder.AppendFolder (n);
 
 		}
 		
