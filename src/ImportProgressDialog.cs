@@ -35,7 +35,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 
 		public override TELTATRO.AppKit.IOutputControl OutputControl
 		{
-			get {return mOutputBox as OutputTabControl;}
+			get {return mOutputBox;}
 		}
 
 		public override ProgressBar ProgressBar
