@@ -78,7 +78,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 					Url url = new Url ();
 					// Inside the wizard the import document belongs to the wizard; otherwise the
 					// root dialog supplies it. A null here would fail on the next line.
-					IDitaImportDialog importDialog = (WizardDialog == null ? (object) RootDialog : WizardDialog) as IDitaImportDialog;
+					IDitaImportDialog importDialog = (WizardDialog == null ? RootDialog : WizardDialog) as IDitaImportDialog;
 					CatapultImportDitaFile originalDocument = importDialog.ImportDocument;
 					// The editor works on a copy holding cloned styles, so cancelling leaves the
 					// original styles untouched.
@@ -91,9 +91,9 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 					// In the wizard the edited styles replace the document's styles directly. In
 					// other hosts they go through a named operation with their serialized XML.
 					if (RootDialog is WizardDialog) {
-						importDialog.ImportDocument.ImportStyles = ((XmlStylesEditor) styleEditor).ComputedDocument.SourceDocument;
+						importDialog.ImportDocument.ImportStyles = styleEditor.ComputedDocument.SourceDocument;
 					} else {
-						RunOperation ("import-styles", ((XmlStylesEditor) styleEditor).ComputedDocument.SourceDocument.XmlDocument.OuterXml, StringResources.Get (45, "Edit Conversion Styles"));
+						RunOperation ("import-styles", styleEditor.ComputedDocument.SourceDocument.XmlDocument.OuterXml, StringResources.Get (45, "Edit Conversion Styles"));
 					}
 					return true;
 				}				
