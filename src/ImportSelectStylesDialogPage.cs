@@ -166,7 +166,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 				}
 			}
 			// If the named file does not exist, the page change is blocked. The true argument
-			// appears to allow the field to be left empty, since a stylesheet is optional.
+			// allows the field to be left empty, since a stylesheet is optional.
 			if (!ValidateExistingFile (sync_attribute_Stylesheet, true, StringResources.Get (47, "Stylesheet"))) {
 				e.Cancel = true;
 				return;
