@@ -295,11 +295,11 @@ public class ImportSelectSourceFilesDialogPage : Dialog {
     int i = view.Rows.Add();
     DataGridViewRow row = view.Rows[i];
     row.Tag = url.ToString();
-    DataGridViewCell cell1 = row.Cells["SourceFile"];
-    cell1.Value = url.ToUIString();
-    DataGridViewCell cell2 = row.Cells["Status"];
+    DataGridViewCell fileCell = row.Cells["SourceFile"];
+    fileCell.Value = url.ToUIString();
+    DataGridViewCell statusCell = row.Cells["Status"];
     if (url.DoesFileExist() == false)
-      cell2.Value = S.Get(78, "Missing file");
+      statusCell.Value = S.Get(78, "Missing file");
     return;
     }
 
@@ -392,30 +392,30 @@ public class ImportSelectSourceFilesDialogPage : Dialog {
       };
     this.sync_attribute_SourceFiles.Columns.Clear();
 
-    DataGridViewTextBoxColumn c1 = new DataGridViewTextBoxColumn();
-    c1.Name = "SourceFile";
-    c1.HeaderText = S.Get(80, "DITA Files");
-    c1.MinimumWidth = 150;
-    c1.ReadOnly = true;
-    c1.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
-    this.sync_attribute_SourceFiles.Columns.Add(c1);
+    DataGridViewTextBoxColumn fileColumn = new DataGridViewTextBoxColumn();
+    fileColumn.Name = "SourceFile";
+    fileColumn.HeaderText = S.Get(80, "DITA Files");
+    fileColumn.MinimumWidth = 150;
+    fileColumn.ReadOnly = true;
+    fileColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
+    this.sync_attribute_SourceFiles.Columns.Add(fileColumn);
 
-    DataGridViewTextBoxColumn c2 = new DataGridViewTextBoxColumn();
-    c2.Name = "Status";
-    c2.HeaderText = S.Get(81, "Status");
-    c2.MinimumWidth = 80;
-    c2.ReadOnly = true;
-    c2.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
-    this.sync_attribute_SourceFiles.Columns.Add(c2);
+    DataGridViewTextBoxColumn statusColumn = new DataGridViewTextBoxColumn();
+    statusColumn.Name = "Status";
+    statusColumn.HeaderText = S.Get(81, "Status");
+    statusColumn.MinimumWidth = 80;
+    statusColumn.ReadOnly = true;
+    statusColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
+    this.sync_attribute_SourceFiles.Columns.Add(statusColumn);
 
-    DataGridViewTextBoxColumn c3 = new DataGridViewTextBoxColumn();
+    DataGridViewTextBoxColumn fillerColumn = new DataGridViewTextBoxColumn();
     // An empty Fill column takes the spare width so the two real columns can size to their
     // content.
-    c3.Name = "Filler";
-    c3.HeaderText = "";
-    c3.ReadOnly = true;
-    c3.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-    this.sync_attribute_SourceFiles.Columns.Add(c3);
+    fillerColumn.Name = "Filler";
+    fillerColumn.HeaderText = "";
+    fillerColumn.ReadOnly = true;
+    fillerColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+    this.sync_attribute_SourceFiles.Columns.Add(fillerColumn);
 
     base.OnDialogInit(e);
     return;
