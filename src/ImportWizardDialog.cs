@@ -107,17 +107,17 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		
 		protected override bool SetImporterSettings (IImporterController importer, string targetName, string targetFolder, bool isNewProject)
 		{			
-			ImporterController converter = (ImporterController) importer;
+			ImporterController controller = (ImporterController) importer;
 			base.SetImporterSettings (importer, targetName, targetFolder, isNewProject);
-			converter.ImportDocument = mImportDocument;
+			controller.ImportDocument = mImportDocument;
 			if (mImportDocument.Stylesheet != null)
-				converter.PrimaryCss = mImportDocument.Stylesheet;
+				controller.PrimaryCss = mImportDocument.Stylesheet;
 			// Output and source lists are handed over only when the import goes into an existing
 			// project.
 			if (!isNewProject) {
-				converter.TempFolder = mWorkingProject.TempFolder.AddFolder ("DitaImport");
-				converter.OutputFiles = mImportDocument.GeneratedFiles;
-				converter.SourceFiles = mImportDocument.Files;
+				controller.TempFolder = mWorkingProject.TempFolder.AddFolder ("DitaImport");
+				controller.OutputFiles = mImportDocument.GeneratedFiles;
+				controller.SourceFiles = mImportDocument.Files;
 			}
 		    return true;			
 		}
