@@ -103,10 +103,10 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 		{
 			if (c == mSaveLog)		// save import log
 			{
-				LogFile l = new LogFile();
+				LogFile logFile = new LogFile();
 
 				// copy output to log file
-				mOutputBox.WriteToFile (l);
+				mOutputBox.WriteToFile (logFile);
 
 				// find a friendly name for the import
 				string name = Importer.ImportName;
@@ -119,8 +119,8 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 				}
 
 				// insert date and type
-				l.Date = DateTime.Now;
-				l.Description = string.Format (S.Get(95, "Import DITA Documents, {0}"), name);
+				logFile.Date = DateTime.Now;
+				logFile.Description = string.Format (S.Get(95, "Import DITA Documents, {0}"), name);
 
 				// set base file name
 				string fileName;
@@ -129,7 +129,7 @@ namespace TELTATRO.CatapultDitaImportUserInterfaceKit
 				// "10:30" becomes "10.30".
 				fileName = fileName.Replace (":", ".");
 				IUrl outUrl = Importer.Project.ReportsFolder.AddFile (fileName);
-				bool success = l.TrySaveWithUI (outUrl, UA);
+				bool success = logFile.TrySaveWithUI (outUrl, UA);
 				if (success) 
 				{
 					UA.Format (S.Get(97, "The new import log file \"{0}\" was saved to the Reports folder in the Project Organizer"), outUrl.Name);
